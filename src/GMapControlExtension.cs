@@ -3,7 +3,6 @@ using System.Drawing;
 using ZalteVex.Geomtry;
 using GMap.NET;
 using GMap.NET.WindowsForms;
-using GMap.NET.WindowsForms.Markers;
 
 namespace ZalteVex.Framework
 {

@@ -1,0 +1,14 @@
+// Stand-in for Google Earth's COM API (EARTHLib), which no registry serves: just enough for ZalteVex.Framework to run.
+namespace EARTHLib
+{
+    public interface IViewExtentsGE
+    {
+        double North { get; }
+
+        double South { get; }
+
+        double East { get; }
+
+        double West { get; }
+    }
+}
