@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using TD.SandDock;
 using Xunit;
-using ZalteVex.Framework;
 
 namespace ZalteVex.Framework.Tests
 {

@@ -2,7 +2,6 @@ using System;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 using Xunit;
-using ZalteVex.Framework;
 using ZalteVex.Geomtry;
 
 namespace ZalteVex.Framework.Tests

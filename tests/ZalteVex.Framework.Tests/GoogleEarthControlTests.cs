@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using EARTHLib;
 using Xunit;
-using ZalteVex.Framework;
 using ZalteVex.Geomtry;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -159,7 +158,8 @@ namespace ZalteVex.Framework.Tests
             Assert.Equal(("roads", 0, 1, 0), (info.Name, info.Visibility, info.Highlighted, info.HasView));
             Assert.Same(ge.GetTemporaryPlaces(), info.GetParent());
             Assert.Same(roads.GetChildren(), info.GetChildren());
-            Assert.Equal(("rivers", 0), (new FeatureInfo("rivers", false).Name, new FeatureInfo("rivers", false).Visibility));
+            var made = new FeatureInfo("rivers", false);
+            Assert.Equal(("rivers", 0), (made.Name, made.Visibility));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using ZalteVex.Framework;
 
 namespace ZalteVex.Framework.Tests
 {
