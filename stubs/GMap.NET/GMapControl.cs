@@ -1,6 +1,4 @@
 // Stand-in for GMap.NET, a map control library that no registry serves: the view in Web Mercator, no tiles, no drawing.
-using System;
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -23,7 +21,7 @@ namespace GMap.NET.WindowsForms
         {
             get
             {
-                PointF centre = MapProvider.Projection.FromLatLngToPixel(Position, Zoom);
+                var centre = MapProvider.Projection.FromLatLngToPixel(Position, Zoom);
                 PointLatLng topLeft = MapProvider.Projection.FromPixelToLatLng(centre.X - Width / 2.0, centre.Y - Height / 2.0, Zoom);
                 PointLatLng bottomRight = MapProvider.Projection.FromPixelToLatLng(centre.X + Width / 2.0, centre.Y + Height / 2.0, Zoom);
                 return new RectLatLng(topLeft.Lat, topLeft.Lng, bottomRight.Lat, bottomRight.Lng);
@@ -47,8 +45,8 @@ namespace GMap.NET.WindowsForms
 
         private bool Fits(RectLatLng box, int zoom)
         {
-            PointF topLeft = MapProvider.Projection.FromLatLngToPixel(new PointLatLng(box.Top, box.Left), zoom);
-            PointF bottomRight = MapProvider.Projection.FromLatLngToPixel(new PointLatLng(box.Bottom, box.Right), zoom);
+            var topLeft = MapProvider.Projection.FromLatLngToPixel(new PointLatLng(box.Top, box.Left), zoom);
+            var bottomRight = MapProvider.Projection.FromLatLngToPixel(new PointLatLng(box.Bottom, box.Right), zoom);
             return bottomRight.X - topLeft.X <= Width && bottomRight.Y - topLeft.Y <= Height;
         }
     }

@@ -1,6 +1,5 @@
 // Stand-in for GMap.NET, a map control library that no registry serves: the view in Web Mercator, no tiles, no drawing.
 using System;
-using System.Drawing;
 
 namespace GMap.NET
 {
@@ -11,13 +10,13 @@ namespace GMap.NET
     {
         private const double EarthRadiusKm = 6378.137;
 
-        public PointF FromLatLngToPixel(PointLatLng p, double zoom)
+        public (double X, double Y) FromLatLngToPixel(PointLatLng p, double zoom)
         {
             double size = 256 * Math.Pow(2, zoom);
             double sinLat = Math.Sin(p.Lat * Math.PI / 180);
             double x = (p.Lng + 180) / 360 * size;
             double y = (0.5 - Math.Log((1 + sinLat) / (1 - sinLat)) / (4 * Math.PI)) * size;
-            return new PointF((float)x, (float)y);
+            return (x, y);
         }
 
         public PointLatLng FromPixelToLatLng(double x, double y, double zoom)
