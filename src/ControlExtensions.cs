@@ -24,7 +24,7 @@ namespace ZalteVex.Framework
                 }
                 else
                 {
-                    Thread.CurrentThread.Abort();
+                    return;
                 }
             }
             catch (Exception ex)
@@ -50,7 +50,7 @@ namespace ZalteVex.Framework
                 }
                 else
                 {
-                    Thread.CurrentThread.Abort();
+                    return;
                 }
             }
             catch (Exception ex)
@@ -76,7 +76,7 @@ namespace ZalteVex.Framework
                 }
                 else
                 {
-                    Thread.CurrentThread.Abort();
+                    return;
                 }
             }
             catch (Exception ex)

@@ -66,7 +66,7 @@ namespace ZalteVex.Framework
             {
                 distance = gMapControl.MapProvider.Projection.GetDistance(new PointLatLng(rectLatLng.Top, rectLatLng.Left), new PointLatLng(rectLatLng.Bottom, rectLatLng.Left));
             }
-            int var_width = gMapControl.Width;
+            int var_width = rectLatLng.WidthLng > rectLatLng.HeightLat ? gMapControl.Width : gMapControl.Height;
             double MetersInPixel = (distance * 1000 * 1) / var_width;   //每像素代表的米数     
             return MetersInPixel;
         }

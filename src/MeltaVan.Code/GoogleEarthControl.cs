@@ -218,7 +218,14 @@ namespace ZalteVex.Framework
         {
             if (m_viewExtentsGE == null)
             {
-                m_viewExtentsGE = ge.ViewExtents;
+                try
+                {
+                    m_viewExtentsGE = ge.ViewExtents;
+                }
+                catch (System.Runtime.InteropServices.COMException e)
+                {
+                    System.Diagnostics.Trace.WriteLine(e.Message+"\r\n"+e.StackTrace);
+                }
             }
             else
             {
@@ -917,9 +924,7 @@ namespace ZalteVex.Framework
                     if (googleEarthPanel.ClientRectangle.Contains(pp))
                     {
                         Console.WriteLine("点击了GoogleEarth...");
-                        ParameterizedThreadStart Childref = new ParameterizedThreadStart(ShowMouseUpPoint);
-                        Thread ChildThread = new Thread(Childref);
-                        ChildThread.Start(new MouseEventArgs(e.Button, e.Clicks, pp.X, pp.Y, e.Delta));
+                        Task.Factory.StartNew(ShowMouseUpPoint, new MouseEventArgs(e.Button, e.Clicks, pp.X, pp.Y, e.Delta));
                     }
                 }
             }
@@ -985,7 +990,7 @@ namespace ZalteVex.Framework
             var geP = FromLocalToLngLat(p);
             Console.WriteLine("鼠标点击了：" + "Lnt=" + geP.Longitude + ";Lat=" + geP.Latitude);
 
-            OnMouseDown(this, me);
+            googleEarthPanel.InvokeIfRequired(panel => OnMouseDown(this, me));
         }
 
         protected void ShowMouseUpPoint(object obj)
@@ -997,7 +1002,7 @@ namespace ZalteVex.Framework
             var geP = FromLocalToLngLat(p);
             Console.WriteLine("鼠标释放：" + "Lnt=" + geP.Longitude + ";Lat=" + geP.Latitude);
 
-            OnMouseUp(this,me);
+            googleEarthPanel.InvokeIfRequired(panel => OnMouseUp(this,me));
         }
 
         #endregion

@@ -35,6 +35,25 @@ namespace ZalteVex.Framework.Tests
         }
 
         [Fact]
+        public void InvokeIfRequiredSkipsADisposedControlAndGoesOn()
+        {
+            Form.Dispose();
+            bool wentOn = false;
+            var worker = new Thread(() =>
+            {
+                Form.InvokeIfRequired((MethodInvoker)(() => threads.Add(0)));
+                Form.InvokeIfRequired((Action)(() => threads.Add(0)));
+                Form.InvokeIfRequired((s, e) => threads.Add(0), this, EventArgs.Empty);
+                wentOn = true;
+            });
+            worker.Start();
+            worker.Join(5000);
+
+            Assert.Empty(threads);
+            Assert.True(wentOn);
+        }
+
+        [Fact]
         public void DockableWindowHelperCallsBackAtOnceWhenOpenElseOnLoad()
         {
             var opened = new DockableWindow();

@@ -46,6 +46,11 @@ namespace ZalteVex.Framework.Tests
             Assert.Equal(metres, map.GetMetersInPixel(), 9);
             Assert.Equal(metres / 0.0002645833333333333, map.GetMapScale(), 6);
             Assert.Equal(view.WidthLng / 800, map.GetResolution(), 12);
+
+            map.Width = 200;
+            view = map.ViewArea;
+            double tall = map.MapProvider.Projection.GetDistance(new PointLatLng(view.Top, view.Left), new PointLatLng(view.Bottom, view.Left)) * 1000 / 600;
+            Assert.Equal(tall, map.GetMetersInPixel(), 9);
         }
     }
 }

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using EARTHLib;
 using Xunit;
@@ -144,6 +147,44 @@ namespace ZalteVex.Framework.Tests
             control.QuitGoogleEarth();
 
             Assert.Equal(0, ge.IsOnline());
+        }
+
+        [Fact]
+        public void ExtentCheckOutlivesAGoogleEarthThatIsGone()
+        {
+            var gone = new ListeningControl((ApplicationGE)new GoneGoogleEarth().GetTransparentProxy(), panel);
+
+            var error = Record.Exception(() => gone.Tick());
+
+            gone.QuitGoogleEarth();
+            Assert.Null(error);
+        }
+
+        private class ListeningControl : GoogleEarthControl
+        {
+            public ListeningControl(ApplicationGE applicationGE, Panel googleEarthPanel) : base(applicationGE, googleEarthPanel)
+            {
+            }
+
+            public void Tick()
+            {
+                RaiseGeEvent();
+            }
+        }
+
+        /// <summary>
+        /// A Google Earth whose process has exited: every call fails as COM does then.
+        /// </summary>
+        private class GoneGoogleEarth : RealProxy
+        {
+            public GoneGoogleEarth() : base(typeof(ApplicationGE))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                return new ReturnMessage(new COMException("The RPC server is unavailable."), (IMethodCallMessage)msg);
+            }
         }
 
         [Fact]
