@@ -57,6 +57,7 @@ namespace ZalteVex.Framework
         public static double GetMetersInPixel(this GMapControl gMapControl)
         {
             double distance = 0;
+            int var_width = gMapControl.Width;
             RectLatLng rectLatLng = gMapControl.ViewArea;
             if (gMapControl.ViewArea.WidthLng > gMapControl.ViewArea.HeightLat)
             {
@@ -65,8 +66,8 @@ namespace ZalteVex.Framework
             else
             {
                 distance = gMapControl.MapProvider.Projection.GetDistance(new PointLatLng(rectLatLng.Top, rectLatLng.Left), new PointLatLng(rectLatLng.Bottom, rectLatLng.Left));
+                var_width = gMapControl.Height;
             }
-            int var_width = rectLatLng.WidthLng > rectLatLng.HeightLat ? gMapControl.Width : gMapControl.Height;
             double MetersInPixel = (distance * 1000 * 1) / var_width;   //每像素代表的米数     
             return MetersInPixel;
         }

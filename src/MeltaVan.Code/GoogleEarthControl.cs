@@ -216,20 +216,13 @@ namespace ZalteVex.Framework
         /// </summary>
         protected void RaiseGeEvent()
         {
-            if (m_viewExtentsGE == null)
+            try
             {
-                try
+                if (m_viewExtentsGE == null)
                 {
                     m_viewExtentsGE = ge.ViewExtents;
                 }
-                catch (System.Runtime.InteropServices.COMException e)
-                {
-                    System.Diagnostics.Trace.WriteLine(e.Message+"\r\n"+e.StackTrace);
-                }
-            }
-            else
-            {
-                try
+                else
                 {
                     if (!IsEqual(m_viewExtentsGE, ge.ViewExtents))
                     {
@@ -239,11 +232,10 @@ namespace ZalteVex.Framework
                     }
 
                 }
-                catch (System.Runtime.InteropServices.COMException e)
-                {
-                    System.Diagnostics.Trace.WriteLine(e.Message+"\r\n"+e.StackTrace);
-                }
-              
+            }
+            catch (System.Runtime.InteropServices.COMException e)
+            {
+                System.Diagnostics.Trace.WriteLine(e.Message+"\r\n"+e.StackTrace);
             }
         }
 
