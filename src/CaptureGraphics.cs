@@ -89,7 +89,7 @@ namespace ZalteVex.Framework
         public static bool SaveBitmap(System.Drawing.Bitmap bitmap, string fileName)
         {
             bool ret = true;
-            string file_suffix = fileName.Substring(fileName.LastIndexOf(".") + 1).ToString().ToLower();
+            string file_suffix = fileName.Substring(fileName.LastIndexOf(".") + 1).ToLower();
             System.Drawing.Imaging.ImageFormat imgformat = null;
             if (file_suffix != "")
             {

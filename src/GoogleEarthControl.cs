@@ -536,7 +536,7 @@ namespace ZalteVex.Framework
         public double GetMetersInPixel()
         {
             Rect rect;
-            NativeHelper.GetWindowRect(((EARTHLib.IApplicationGE)this.GE).GetRenderHwnd(), out rect);
+            NativeHelper.GetWindowRect(this.GE.GetRenderHwnd(), out rect);
 
             CameraInfoGE ca = this.GE.GetCamera(1);
 
@@ -576,7 +576,7 @@ namespace ZalteVex.Framework
             EncoderParameter encoderparameter = new EncoderParameter(encoder, 100L);
             encoderparameters.Param[0] = encoderparameter;
 
-            string fileStr = (string)CaptureGraphics.GetFileName();
+            string fileStr = CaptureGraphics.GetFileName();
             if (fileStr != "")
             {
                 bt.Save(fileStr,encoderinfo, encoderparameters);
